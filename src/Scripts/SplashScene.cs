@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SplashScene : MonoBehaviour
+{
+ 
+	public void Go ()
+	{
+		Application.LoadLevel ("Game");
+	}
+}
