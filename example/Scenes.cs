@@ -55,6 +55,7 @@ public static class Scenes
 		GameObject coin = Go("Bolt");
 		BoxCollider trigger = Box(coin, 1, 1, 1);
 		trigger.center = Vector3.zero;
+		trigger.isTrigger = true;
 		coin.AddComponent<RoadBolt>();
 		coin.AddComponent<MeshRenderer>();
 		coin.AddComponent<AudioSource>();

@@ -39,6 +39,7 @@ namespace UnityEngine
 			Input.touches = new Touch[0];
 			Network.Disconnect();
 			Social.localUser = new SocialPlatforms.LocalUser();
+			Social.boards.Clear();
 			Advertisements.Advertisement.ready = false;
 			Advertisements.Advertisement.result = Advertisements.ShowResult.Finished;
 		}
@@ -156,7 +157,7 @@ namespace UnityEngine
 		// the next frame brings the message to every active object
 		internal static void Later(string message, params object[] args) => messages.Add((message, args));
 
-		public static void Send(GameObject g, string message, params object[] args)
+		internal static void Send(GameObject g, string message, params object[] args)
 		{
 			if (!g.destroyed)
 				foreach (MonoBehaviour b in Scripts(g))

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RPCMode { Server, Others, All }
+	public enum RPCMode { Others }
 
 	public enum MasterServerEvent { RegistrationSucceeded, HostListReceived }
 

@@ -213,6 +213,10 @@ public class Controller : MonoBehaviour
             Settings.waitingForLdb = true;
             settings.Auth();
         }
+        else
+        {
+            Social.ShowLeaderboardUI();
+        }
     }
 
     public void ShowShop()
@@ -252,7 +256,6 @@ public class Controller : MonoBehaviour
         if (looseCalled)
             return;
 
-        Data.s.achievementData[5]++;
         GetComponent<AchievementController>().CheckHit();
         GetComponent<AchievementController>().CheckSpecificHit();
         GetComponent<AchievementController>().CheckDistance(player.position.z);
@@ -272,6 +275,11 @@ public class Controller : MonoBehaviour
         if (p.income!=0)
         {
             Data.s.coins += p.income;
+        }
+
+        if (Social.localUser.authenticated)
+        {
+            Social.ReportScore(Data.s.best, "CrossyCarBestDistance", OnSubmitScore);
         }
         
         StartCoroutine("CaptureScreenShot");

@@ -28,6 +28,7 @@ public class MultiplayerController : MonoBehaviour
     public void Play()
     {
         waitingPanel.SetActive(true);
+        MasterServer.RequestHostList(typeName);
     }
 
     public void ReloadPlay()

@@ -48,6 +48,14 @@ public class Settings : MonoBehaviour
 
     public void Auth()
     {
+        Social.localUser.Authenticate((bool success) =>
+        {
+            if (success && waitingForLdb)
+            {
+                waitingForLdb = false;
+                Social.ShowLeaderboardUI();
+            }
+        });
     }
 
     public void ResetGame()
