@@ -67,8 +67,13 @@ namespace UnityEngine
 			pixels = new byte[width * height * 3];
 		}
 
-		// nothing is rendered here: what a camera gives is blank, so the pixels stay black
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		// nothing is rendered here: what a camera gives is blank, so the pixels stay black;
+		// a read that does not fit the texture fails, as it does on a phone
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+			if (destX + source.width > width || destY + source.height > height)
+				throw new ArgumentException("Trying to read pixels out of bounds");
+		}
 
 		public void Apply() { }
 

@@ -306,7 +306,7 @@ public class Controller : MonoBehaviour
     public void Share()
     {
         RenderTexture.active = rt;
-        shot.ReadPixels(new Rect(0, Screen.height * 0.2f, Screen.width, (Screen.height * 0.8f)), 0, 0, false);
+        shot.ReadPixels(new Rect(0, Screen.height * 0.2f, Screen.width, (Screen.height * 0.6f)), 0, 0, false);
         shot.Apply();
         byte[] bytes = shot.EncodeToPNG();
         RenderTexture.active = null;
