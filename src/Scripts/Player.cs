@@ -11,7 +11,7 @@ public class Player : MonoBehaviour
 	public bool canMove;
 	public TrailRenderer[] wheelTrails;
 
-	Rigidbody rgb;
+	Rigidbody body;
 	NetworkView nv;
 	public static bool multiplayer = false;
 
@@ -21,7 +21,7 @@ public class Player : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		rgb = GetComponent<Rigidbody> ();
+		body = GetComponent<Rigidbody> ();
 		nv = GetComponent<NetworkView> ();
 		transform.position = new Vector3 (lane, 0f, transform.position.z);
 		engine = GetComponent<AudioSource> ();
@@ -45,7 +45,7 @@ public class Player : MonoBehaviour
 		if (multiplayer) {
 			nv.RPC ("Misca", RPCMode.Others, transform.position.x, transform.position.z);
 		}
-		engine.pitch = 1f + rgb.velocity.z / maxSpeed;
+		engine.pitch = 1f + body.velocity.z / maxSpeed;
 		if (!canMove) {
 			return;
 		}
@@ -57,7 +57,7 @@ public class Player : MonoBehaviour
 				}
 			}
 			if (Input.touches [0].phase == TouchPhase.Moved) {
-				if (rgb.velocity.z > 1) {
+				if (body.velocity.z > 1) {
 					if (x - Input.touches [0].position.x < -50) {
 						x = Input.touches [0].position.x;
 						if (lane != 3.55f) {
@@ -80,8 +80,8 @@ public class Player : MonoBehaviour
 					}
 				}
 			}
-			if (rgb.velocity.z < maxSpeed) {
-				rgb.AddForce (-transform.forward * acceleration);
+			if (body.velocity.z < maxSpeed) {
+				body.AddForce (-transform.forward * acceleration);
 			}
 		}
 

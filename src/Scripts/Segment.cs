@@ -31,7 +31,7 @@ public class Segment : MonoBehaviour
 	public bool canSpawnParkedCars = true;
 	public bool canSpawnCoin = true;
 
-	public static bool lwi;
+	public static bool lastWasCrossRoad;
 	// Use this for initialization
 	void Start ()
 	{
@@ -108,12 +108,12 @@ public class Segment : MonoBehaviour
 			Destroy (GetComponent<BoxCollider> ());
 			Transform road2 = null;
 			int rand = Random.Range (0, 8);
-			if (lwi) {
+			if (lastWasCrossRoad) {
 				rand = Random.Range (3, 8);
-				lwi = false;
+				lastWasCrossRoad = false;
 			}
 			if (rand < 2) {
-				lwi = true;
+				lastWasCrossRoad = true;
 			}
 			if (Network.isClient || Network.isServer) {
 				if (rand < 2) {

@@ -83,8 +83,8 @@ public class Store : MonoBehaviour
 			playButton.SetActive (false);
 			buyButton.SetActive (true);
 			priceText.text = Data.s.cars [selected].price.ToString ();
-			float rand = 17 * (priceText.text.Length - 1) - 80;
-			priceText.rectTransform.anchoredPosition = new Vector2 (rand, 4);
+			float priceX = 17 * (priceText.text.Length - 1) - 80;
+			priceText.rectTransform.anchoredPosition = new Vector2 (priceX, 4);
 		}
 	}
 

@@ -15,15 +15,15 @@ public class AchievementController : MonoBehaviour
         }
     }
 
-    public void CheckDistance(float f)
+    public void CheckDistance(float distance)
     {
-        if(f>100 && !Data.s.achievements[0])
+        if(distance>100 && !Data.s.achievements[0])
             UnlockAchievement(0, 5);
 
-        if (f > 1000 && !Data.s.achievements[1])
+        if (distance > 1000 && !Data.s.achievements[1])
             UnlockAchievement(1, 10);
 
-        if (f > 10000 && !Data.s.achievements[2])
+        if (distance > 10000 && !Data.s.achievements[2])
             UnlockAchievement(2, 50);
     }
 

@@ -7,16 +7,16 @@ using UnityEngine;
 
 public class Data : MonoBehaviour
 {
-    static bool l = true;
+    static bool notLoaded = true;
     public Saved defaultData;
     public static Saved s;
 
      void Awake()
     {
-        if (l)
+        if (notLoaded)
         {
             Load();
-            l = false;
+            notLoaded = false;
         }
     }
 

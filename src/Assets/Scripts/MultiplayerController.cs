@@ -128,7 +128,7 @@ public class MultiplayerController : MonoBehaviour
         GetComponent<NetworkView>().RPC("EnemyName", RPCMode.Others, Data.s.name);
     }
 
-    public void MultiplayerEnd(bool b)
+    public void MultiplayerEnd(bool won)
     {
         if (alreadyEnded)
             return;
@@ -138,7 +138,7 @@ public class MultiplayerController : MonoBehaviour
         player.GetComponent<Player>().enabled = false;
         panel.SetActive(true);
 
-        if (b)
+        if (won)
         {
             message.text = "Winner!";
             message.color = new Color(0, 1, 0.1f, 1);
