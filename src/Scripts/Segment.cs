@@ -49,9 +49,8 @@ public class Segment : MonoBehaviour
 	IEnumerator SpawnAmbient ()
 	{
 		GameObject house = Resources.Load ("Houses/h (" + Random.Range (1, 33) + ")") as GameObject;
-		Transform h2 = house.transform;
 		yield return new WaitForEndOfFrame ();
-		Transform h = Instantiate (h2, housePos.position, Quaternion.Euler (0f, -90f, 0f)) as Transform;
+		Transform h = Instantiate (house.transform, housePos.position, Quaternion.Euler (0f, -90f, 0f)) as Transform;
 		h.transform.parent = transform;
 		
 		yield return new WaitForEndOfFrame ();
@@ -126,7 +125,7 @@ public class Segment : MonoBehaviour
 					Destroy (road2.Find ("TramSpawner").gameObject);
 				}
 				if (rand > 3) {
-					road2 = Network.Instantiate (Resources.Load ("Road") as GameObject, new Vector3 (0, 0, transform.position.z + length / 2 + roadLength / 2), Quaternion.identity, 0) as Transform;
+					road2 = Network.Instantiate (Resources.Load ("Road"), new Vector3 (0, 0, transform.position.z + length / 2 + roadLength / 2), Quaternion.identity, 0) as Transform;
 				}
 				if (rand == 2) {
 					road2 = Network.Instantiate (river, new Vector3 (0, 0, transform.position.z + length / 2 + riverLength / 2), Quaternion.identity, 0) as Transform;
@@ -137,7 +136,7 @@ public class Segment : MonoBehaviour
 					Instantiate (crossRoad, new Vector3 (0, 0, transform.position.z + length / 2 + crossLength / 2), Quaternion.identity);
 				}
 				if (rand > 3) {
-					Instantiate (Resources.Load ("Road") as GameObject, new Vector3 (0, 0, transform.position.z + length / 2 + roadLength / 2), Quaternion.identity);
+					Instantiate (Resources.Load ("Road"), new Vector3 (0, 0, transform.position.z + length / 2 + roadLength / 2), Quaternion.identity);
 				}
 				if (rand == 3) {
 					Instantiate (tramRoad, new Vector3 (0, 0, transform.position.z + length / 2 + tramLength / 2), Quaternion.identity);
